@@ -73,6 +73,7 @@ namespace Launcher
 
             // Инициализация CheckUpdate
             var checkUpdate = new CheckUpdate(UpdateStatusTextBlock);
+            await checkUpdate.CheckForUpdatesAsync();
         }
         private void InitializeDiscordRPC()
         {
