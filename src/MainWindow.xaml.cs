@@ -65,7 +65,7 @@ namespace Launcher
             };
 
             NewsItemsControl.ItemsSource = NewsItems
-                .OrderByDescending(n => n.Date)
+                .OrderByDescending(n => DateTime.ParseExact(n.Date, "dd.MM.yyyy", System.Globalization.CultureInfo.InvariantCulture))
                 .ToList();
         }
         private async void MainWindow_Loaded(object sender, RoutedEventArgs e)
@@ -168,6 +168,13 @@ namespace Launcher
                 if (File.Exists(rustClientPath))
                 {
                     rustProcess = Process.Start(rustClientPath);
+                    rustProcess.EnableRaisingEvents = true;
+                    rustProcess.Exited += (s, args) => Dispatcher.Invoke(() =>
+                    {
+                        // Игра закрыта: снова разрешаем запуск
+                        isGameRunning = false;
+                        UpdateStartButtonText();
+                    });
                     isGameRunning = true;
                     UpdateStartButtonText(); // Обновление текста кнопки
 
