@@ -5,10 +5,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
-using WpfApplication = System.Windows.Application;
-using WpfMessageBox = System.Windows.MessageBox;
-using WpfMessageBoxButton = System.Windows.MessageBoxButton;
-using WpfMessageBoxImage = System.Windows.MessageBoxImage;
 
 
 namespace Launcher
@@ -93,7 +89,7 @@ namespace Launcher
                 // Запускаем Updater.exe
                 Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Updater.exe"));
 
-                WpfMessageBox.Show("Обновление завершено. Пожалуйста, перезапустите лаунчер.", "Обновление завершено", WpfMessageBoxButton.OK, WpfMessageBoxImage.Information);
+                MessageBox.Show("Обновление завершено. Пожалуйста, перезапустите лаунчер.", "Обновление завершено", MessageBoxButton.OK, MessageBoxImage.Information);
             }
             catch (Exception ex)
             {

@@ -1,15 +1,11 @@
 using System;
-using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using System.Diagnostics;
-using System.Net.Http;
-using System.Windows.Automation.Text;
 using System.Collections.ObjectModel;
-using System.Windows.Controls;
 
 namespace Launcher
 {
