@@ -31,7 +31,7 @@ namespace Launcher
             InitializeDiscordRPC();
             StartStatusCheckTimer();
             UpdateStartButtonText(); // Обновление текста кнопки при запуске
-            CurrentVersion.Text = $"Текущая версия: {CheckUpdate.CurrentVersion}";
+            CurrentVersionTextBlock.Text = $"Текущая версия: {CheckUpdate.CurrentVersion}";
             this.Loaded += MainWindow_Loaded;
 
             // Инициализация новостей
